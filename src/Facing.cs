@@ -1,0 +1,10 @@
+namespace Snake
+{
+    enum Facing
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}
