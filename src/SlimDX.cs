@@ -77,13 +77,8 @@ namespace Snake
         #endregion
 
         #region Input
-        /// <summary>
-        /// UserIndex.Any is polled alongside each numbered slot, so one pad may be read twice per
-        /// frame.
-        /// </summary>
         private static readonly UserIndex[] UserIndicies =
             {
-                UserIndex.Any,
                 UserIndex.One,
                 UserIndex.Two,
                 UserIndex.Three,
@@ -128,7 +123,7 @@ namespace Snake
             {
                 // Only the stick's dominant axis counts, so a diagonal gives one direction; a tie
                 // goes to the horizontal axis.
-                if (Math.Abs(pair.Y) > Math.Abs(pair.X))
+                if (Math.Abs((int)pair.Y) > Math.Abs((int)pair.X))
                 {
                     // Values within the dead zone on either side give no direction, so a resting
                     // stick reads as released.

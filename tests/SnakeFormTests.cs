@@ -10,7 +10,7 @@ namespace Snake.Tests
         /// <summary>
         /// A new form with a game started from the menu, the snake heading right.
         /// </summary>
-        private static SnakeForm Playing()
+        internal static SnakeForm Playing()
         {
             SnakeForm form = SlimDXTests.NewForm();
             form.Select();

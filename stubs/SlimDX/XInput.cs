@@ -2,7 +2,6 @@
 // Controller.Gamepads.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace SlimDX.XInput
 {
@@ -11,8 +10,7 @@ namespace SlimDX.XInput
         One,
         Two,
         Three,
-        Four,
-        Any = 255
+        Four
     }
 
     [Flags]
@@ -55,7 +53,7 @@ namespace SlimDX.XInput
     public class Controller
     {
         /// <summary>
-        /// The connected pads by slot; Any is not a slot of its own.
+        /// The connected pads by slot.
         /// </summary>
         public static readonly Dictionary<UserIndex, Gamepad> Gamepads = new Dictionary<UserIndex, Gamepad>();
 
@@ -66,17 +64,12 @@ namespace SlimDX.XInput
             UserIndex = userIndex;
         }
 
-        /// <summary>
-        /// Any stands for the first connected slot.
-        /// </summary>
-        private UserIndex Slot => UserIndex == UserIndex.Any && Gamepads.Count > 0 ? Gamepads.Keys.Min() : UserIndex;
-
-        public bool IsConnected => Gamepads.ContainsKey(Slot);
+        public bool IsConnected => Gamepads.ContainsKey(UserIndex);
 
         public State GetState()
         {
             Gamepad gamepad;
-            if (!Gamepads.TryGetValue(Slot, out gamepad))
+            if (!Gamepads.TryGetValue(UserIndex, out gamepad))
                 throw new XInputException("No gamepad is connected to " + UserIndex + ".");
             return new State { Gamepad = gamepad };
         }
