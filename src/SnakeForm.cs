@@ -164,10 +164,10 @@ namespace Snake
             // Raises Paint first, where SlimDX applies the volumes and reads the pads.
             base.OnPaint(e);
             e.Graphics.Clear(Color.Black);
-            foreach (Point cell in Body)
-                e.Graphics.FillRectangle(Brushes.LimeGreen, cell.X * CellSize, cell.Y * CellSize, CellSize - 1, CellSize - 1);
+            void Fill(Brush brush, Point cell) => e.Graphics.FillRectangle(brush, cell.X * CellSize, cell.Y * CellSize, CellSize - 1, CellSize - 1);
+            Body.ForEach(cell => Fill(Brushes.LimeGreen, cell));
             if (Body.Count > 0)
-                e.Graphics.FillRectangle(Brushes.Red, Food.X * CellSize, Food.Y * CellSize, CellSize - 1, CellSize - 1);
+                Fill(Brushes.Red, Food);
 
             List<string> lines = new List<string>();
             if (MenuOpen)
@@ -185,7 +185,7 @@ namespace Snake
                 }
             }
             else
-                lines.Add(Paused ? "Score " + Score + "  Paused" : "Score " + Score);
+                lines.Add("Score " + Score + (Paused ? "  Paused" : ""));
             e.Graphics.DrawString(string.Join("\n", lines), Font, Brushes.White, 4, 4);
             e.Graphics.DrawString(Settings.IsXInputEnabled
                     ? "D-pad, sticks, A B X Y: steer, choose  Start: pause, select"

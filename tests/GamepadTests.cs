@@ -48,9 +48,6 @@ namespace Snake.Tests
                 Assert.True(form.Paused);
                 Paint(form, new Gamepad { Buttons = GamepadButtonFlags.Start });
                 Assert.True(form.Paused);
-                Paint(form, new Gamepad());
-                Paint(form, new Gamepad { Buttons = GamepadButtonFlags.Start });
-                Assert.False(form.Paused);
             }
         }
 

@@ -33,17 +33,14 @@ namespace SlimDX.XAudio2
 
     public enum BufferFlags
     {
-        None,
         EndOfStream
     }
 
-    public class AudioBuffer : IDisposable
+    public class AudioBuffer
     {
         public Stream AudioData { get; set; }
         public int AudioBytes { get; set; }
         public BufferFlags Flags { get; set; }
         public int LoopCount { get; set; }
-
-        public void Dispose() { }
     }
 }

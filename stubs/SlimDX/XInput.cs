@@ -16,7 +16,6 @@ namespace SlimDX.XInput
     [Flags]
     public enum GamepadButtonFlags
     {
-        None = 0,
         DPadUp = 0x1,
         DPadDown = 0x2,
         DPadLeft = 0x4,
@@ -45,10 +44,7 @@ namespace SlimDX.XInput
         public Gamepad Gamepad;
     }
 
-    public class XInputException : Exception
-    {
-        public XInputException(string message) : base(message) { }
-    }
+    public class XInputException : Exception { }
 
     public class Controller
     {
@@ -70,7 +66,7 @@ namespace SlimDX.XInput
         {
             Gamepad gamepad;
             if (!Gamepads.TryGetValue(UserIndex, out gamepad))
-                throw new XInputException("No gamepad is connected to " + UserIndex + ".");
+                throw new XInputException();
             return new State { Gamepad = gamepad };
         }
     }
