@@ -27,12 +27,9 @@ namespace Snake
             {
                 XAudio2 = new XAudio2();
                 Master = new MasteringVoice(XAudio2);
-                // The resource stream is disposed once the WaveStream is built, while MusicStream
-                // stays open until Shutdown because the buffer plays from it.
-                using (UnmanagedMemoryStream snakeStereo = Properties.Resources.SnakeStereo)
-                {
-                    MusicStream = new WaveStream(snakeStereo);
-                }
+                // The resource stream stays open with MusicStream, which reads from it while the
+                // buffer plays.
+                MusicStream = new WaveStream(Properties.Resources.SnakeStereo);
                 Music = new SourceVoice(XAudio2, MusicStream.Format);
                 Music.SubmitSourceBuffer(
                     new AudioBuffer

@@ -1,25 +1,19 @@
-// Replacement for SlimDX's WaveStream: the WAV's data chunk, read whole, with the WAV's format.
+// Replacement for SlimDX's WaveStream: the WAV's data chunk, read from the source stream as it is
+// read, with the WAV's format.
 using System.IO;
 using NAudio.Wave;
 
 namespace SlimDX.Multimedia
 {
-    public class WaveStream : MemoryStream
+    public class WaveStream : WaveFileReader
     {
         /// <summary>
-        /// Reads all the data at once, so the source stream may be disposed right after; data that
-        /// is not a WAV throws.
+        /// Keeps reading from the source stream, so it must stay open; data that is not a WAV throws.
         /// </summary>
-        public WaveStream(Stream stream)
+        public WaveStream(Stream stream) : base(stream)
         {
-            using (WaveFileReader reader = new WaveFileReader(stream))
-            {
-                Format = reader.WaveFormat;
-                reader.CopyTo(this);
-            }
-            Position = 0;
         }
 
-        public WaveFormat Format { get; private set; }
+        public WaveFormat Format => WaveFormat;
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for SlimDX's XAudio2 sound device: it plays nothing; a voice keeps the Volume it is given.
+// Stand-in for SlimDX's XAudio2 sound device: it plays nothing, but a submitted buffer's data is
+// read as the device reads it; a voice keeps the Volume it is given.
 using System;
 using System.IO;
 using NAudio.Wave;
@@ -26,7 +27,10 @@ namespace SlimDX.XAudio2
     {
         public SourceVoice(XAudio2 device, WaveFormat format) { }
 
-        public void SubmitSourceBuffer(AudioBuffer buffer) { }
+        public void SubmitSourceBuffer(AudioBuffer buffer)
+        {
+            buffer.AudioData.Read(new byte[buffer.AudioBytes], 0, buffer.AudioBytes);
+        }
 
         public void Start() { }
     }
