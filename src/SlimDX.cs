@@ -2,7 +2,6 @@ using System;
 using SlimDX.Multimedia;
 using SlimDX.XAudio2;
 using SlimDX.XInput;
-using System.IO;
 
 namespace Snake
 {
